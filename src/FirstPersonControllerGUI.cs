@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FirstPersonControllerGUI : MonoBehaviour
+{
+    public Image joystick;
+    public Image lookImage;
+    public GameObject playerCanvas;
+
+    void OnEnable()
+    {
+        ChangeGUI(true);
+    }
+    void OnDisable()
+    {
+        ChangeGUI(false);
+        joystick.enabled = false;
+        lookImage.enabled = false;
+    }
+
+    void ChangeGUI(bool changeToState)
+    {
+        if (playerCanvas)
+        {
+            playerCanvas.SetActive(changeToState);
+        }
+    }
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LoseTrigger : MonoBehaviour
+{
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Player")
+        {
+            GameManager.instance.GameOver();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+[RequireComponent(typeof(LineRenderer))]
+public class Rope : MonoBehaviour
+{
+    public Transform startPosition;
+    public Transform endPosition;
+    [HideInInspector]
+    public LineRenderer lr;
+    private Vector3[] positions;
+    public float width = 0.05f;
+    // Use this for initialization
+    void Start()
+    {
+        positions = new[] { startPosition.position, endPosition.position };
+
+        lr = GetComponent<LineRenderer>();
+        lr.SetPositions(positions);
+        lr.SetWidth(width, width);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        positions = new[] { startPosition.position, endPosition.position };
+        lr.SetPositions(positions);
+
+        if (Vector3.Distance(startPosition.position, endPosition.position) > 5)
+        {
+            lr.enabled = false;
+        }
+        else
+        {
+            lr.enabled = true;
+        }
+    }
+}
