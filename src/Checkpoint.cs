@@ -11,7 +11,6 @@ public class Checkpoint : MonoBehaviour
         if (other.tag == "Player" && !reached)
         {
             reached = true;
-            GameManager.instance.taskController.SetNewTarget(newTarget);
 
 
             if (newTarget == null)
@@ -20,6 +19,7 @@ public class Checkpoint : MonoBehaviour
             }
             else
             {
+                GameManager.instance.taskController.SetNewTarget(newTarget);
                 newTarget.gameObject.SetActive(true);
 
                 gameObject.SetActive(false);

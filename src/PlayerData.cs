@@ -388,6 +388,8 @@ public class PlayerData : MonoBehaviour
 				if (curCar != null) {
 					Fuel = GetCurrentCar ().tankVolume;
 					Durability = GetCurrentCar ().durability;
+					MaxFuel = GetCurrentCar ().MAXTANKVOLUME;
+					MaxDurability = GetCurrentCar ().MAXDURABILITY;
 				}
 
 				if (SceneManager.GetActiveScene ().name == "game" && GameRegime == GameRegime.Free) {

@@ -1,0 +1,10 @@
+public enum FieldState
+{
+    Raw,
+    Plowed,
+    Seeded,
+    Wet,
+    Fertilized,
+    PlantGrowing,
+    ReadyToBeHarvested
+}

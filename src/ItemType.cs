@@ -1,0 +1,19 @@
+public enum ItemType
+{
+    No,
+    Harvest,
+    Plowed,
+    SeedsBought,
+    Sow,
+    Watered,
+    FertilizerBought,
+    WatherBought,
+    Fertilized,
+    LoadedInContainer,
+    Sold,
+    Refuel,
+    Repaired,
+    DeliveredToHomeStore,
+    FieldBought,
+    WorkerHired
+}

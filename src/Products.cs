@@ -1,0 +1,7 @@
+public enum Products
+{
+    Seeds,
+    Seeds2,
+    Fertilizer,
+    Water
+}
