@@ -25,7 +25,7 @@ public class ObjectBreaker : MonoBehaviour
 
             int objAux = other.gameObject.transform.GetSiblingIndex();
             
-            for (int i = 0; i < other.gameObject.transform.parent.GetChildCount(); i++)
+            for (int i = other.gameObject.transform.parent.GetChildCount() - 1; i >= 0; i--)
             {
                 if (objAux != i)
                 {
