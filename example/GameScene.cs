@@ -257,6 +257,7 @@ public class GameScene
 
         workerDialog = MakeWorkerDialogMessage("WorkerDialog", gui);
         workerFinishDialog = MakeWorkerDialogMessage("WorkerFinishDialog", gui);
+        OkButton(workerFinishDialog.transform.Find("Window"));
 
         gameManager.lostLogMessage = Hidden(Label("LostLogMessage", gui, "You lost the logs!").transform).gameObject;
         gameManager.playerPerson = Hidden(Make("Farmer", root).transform).gameObject;
@@ -274,6 +275,15 @@ public class GameScene
         Label("Text", text);
         Set(manager, "textObject", text.gameObject);
         return manager;
+    }
+
+    // A worker's report pauses the game and shows no buttons of its own: its window's OK plays again.
+    Transform OkButton(Transform window)
+    {
+        Button ok = MakeButton("Ok", window, "OK");
+        ok.onClick.AddListener(gameManager.Play);
+        ok.onClick.AddListener(() => window.gameObject.SetActive(false));
+        return window;
     }
 
     static WorkerDialogMessage MakeWorkerDialogMessage(string name, Transform parent)
@@ -432,7 +442,7 @@ public class GameScene
         Set(worker, "field", fields[0]);
         Set(worker, "dialogMessage", workerDialog);
         Set(worker, "dialogFinishMessage", workerFinishDialog);
-        Set(worker, "dialogHarviestFinishMessage", Hidden(Label("HarvestFinishMessage", gui, "Worker has harvested the field and earned 250").transform).gameObject);
+        Set(worker, "dialogHarviestFinishMessage", OkButton(Hidden(Label("HarvestFinishMessage", gui, "Worker has harvested the field and earned 250").transform)).gameObject);
         Transform marker = Make<MeshRenderer>("activeMarker", worker.transform).transform;
         Make<SpriteRenderer>("Mark", marker);
         Set(worker, "textMesh", Make<MeshRenderer>("Progress", worker.transform).gameObject.AddComponent<TextMesh>());
