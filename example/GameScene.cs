@@ -529,6 +529,11 @@ public class GameScene
         taskGiver.task = Mission("Take the logs to the sawmill.", ItemType.No, 0, CarType.Traktor, Make("Sawmill", root, new Vector3(80f, 0f, 40f)).transform);
         taskGiver.task.setObjectsActiveForTask = new ObjectSet { objects = new[] { spawnLogs.trailer.gameObject } };
 
+        TaskGiver otherGiver = Make<TaskGiver>("TaskGiver2", root, new Vector3(60f, 0f, 10f));
+        Collider<BoxCollider>(otherGiver.gameObject, true);
+        otherGiver.activeMarker = Make("activeMarker", otherGiver.transform);
+        otherGiver.task = Mission("Plow the field by the forest.", ItemType.Plowed, 6, CarType.Traktor, null);
+
         gameManager.taskController = taskController;
         gameManager.freeRideTaskController = freeRideTaskController;
     }
