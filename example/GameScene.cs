@@ -516,6 +516,11 @@ public class GameScene
             Mission("Repair your tractor in a minute!", ItemType.Repaired, 1, CarType.Traktor, Make("RepairZone", zones, new Vector3(-30f, 0f, 10f)).transform)
         };
 
+        // the field mission has no place of its own: its finish zone is the farm, shown for it
+        Transform farmFinish = Hidden(Make<FinishMission>("FarmFinish", zones, new Vector3(0f, 0f, 10f)).transform);
+        Collider<BoxCollider>(farmFinish.gameObject, true);
+        taskController.tasks[3].setObjectsActiveForTask = new ObjectSet { objects = new[] { farmFinish.gameObject } };
+
         timer = Make<Timer>("Timer", gui);
         timer.timerText = Label("TimerText", timer.transform);
         timer.timerObj = Make("TimerPanel", timer.transform);

@@ -259,20 +259,19 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 
         // Calls the Unity message of that name on this component, private or public, if it has one.
-        internal bool SendToSelf(string methodName, params object[] args)
+        // As in Unity, an exception thrown there is logged and the game goes on.
+        internal void SendToSelf(string methodName, params object[] args)
         {
             System.Reflection.MethodInfo method = Engine.FindMessage(GetType(), methodName, args.Length);
-            if (method == null)
-                return false;
             try
             {
-                method.Invoke(this, args.Length == method.GetParameters().Length ? args : new object[0]);
+                if (method != null)
+                    method.Invoke(this, args.Length == method.GetParameters().Length ? args : new object[0]);
             }
             catch (System.Reflection.TargetInvocationException e)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                Debug.LogError(e.InnerException);
             }
-            return true;
         }
     }
 

@@ -204,6 +204,9 @@ namespace UnityEngine
             routines.Clear();
             invokes.Clear();
             Time.timeScale = 1f;
+            Time.time = 0f;
+            Time.unscaledTime = 0f;
+            fixedTime = 0f;
         }
 
         internal static void DestroyScene()
@@ -231,7 +234,7 @@ namespace UnityEngine
 
         static void Step(Routine r)
         {
-            if (r.owner.destroyed || !r.routine.MoveNext())
+            if (r.owner.destroyed || !MoveNext(r.routine))
             {
                 r.stopped = true;
                 routines.Remove(r);
@@ -240,6 +243,20 @@ namespace UnityEngine
             WaitForSeconds wait = r.routine.Current as WaitForSeconds;
             r.resumeTime = wait != null ? Time.time + wait.seconds : -1f;
             r.resumeFrame = Time.frameCount + 1;
+        }
+
+        // As in Unity, an exception in a coroutine is logged and ends that coroutine.
+        static bool MoveNext(IEnumerator routine)
+        {
+            try
+            {
+                return routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+                return false;
+            }
         }
 
         internal static void StopCoroutines(Component owner, Func<Routine, bool> which = null)
