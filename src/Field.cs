@@ -413,13 +413,13 @@ public class Field: MonoBehaviour
                 FertilizedCells++;
                 break;
             case FieldState.PlantGrowing:
-                HarvestedCells++;
+                FertilizedCells++;
                 break;
             case FieldState.Seeded:
                 SowedCells++;
                 break;
             case FieldState.ReadyToBeHarvested:
-                HarvestedCells++;
+                FertilizedCells++;
                 break;
             default:
                 break;

@@ -107,4 +107,17 @@ public class SaveAndGoOnTests : Play
         Assert.Equal(400, PlayerData.Gold);
         Assert.Equal(2, PlayerData.highestLevel);
     }
+
+    [Fact]
+    public void ARipeFieldComesBackWaitingForTheHarvester()
+    {
+        GameScene scene = GameScene.Start();
+        scene.fieldsController.SetAllCellsTo("Field2", FieldState.ReadyToBeHarvested);
+        Application.Quit();
+
+        GameScene next = GameScene.Start();
+
+        Assert.All(next.fields[1].fieldCells.Cast<FieldCell>(), c => Assert.Equal(FieldState.ReadyToBeHarvested, c.cellInfo.state));
+        Assert.Equal(TraktorInstrumentType.Harvester, next.fields[1].fieldRequiresInstrument);
+    }
 }
