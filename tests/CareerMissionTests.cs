@@ -121,11 +121,4 @@ public class CareerMissionTests : Play
         Assert.False(other.activeSelf);
         Assert.False(hidden.activeSelf);
     }
-
-    static T NewZone<T>() where T : Component
-    {
-        GameObject zone = new GameObject(typeof(T).Name);
-        zone.AddComponent<BoxCollider>().isTrigger = true;
-        return zone.AddComponent<T>();
-    }
 }

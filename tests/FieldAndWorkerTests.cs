@@ -24,8 +24,7 @@ public class FieldAndWorkerTests : Play
     static GameScene StartWithFieldBought()
     {
         GameScene scene = GameScene.Start();
-        WalkOnto(scene, scene.buyFieldPart);
-        Host.Click(ButtonOf(scene.dialog, "Window/Accept"));
+        BuyField(scene);
         return scene;
     }
 

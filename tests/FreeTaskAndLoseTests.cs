@@ -21,13 +21,6 @@ public class FreeTaskAndLoseTests : Play
         trailer = scene.root.Find("LoggingTruck/Trailer");
     }
 
-    static T NewZone<T>() where T : Component
-    {
-        GameObject zone = new GameObject(typeof(T).Name);
-        zone.AddComponent<BoxCollider>().isTrigger = true;
-        return zone.AddComponent<T>();
-    }
-
     [Fact]
     public void TaskGiverStartsTheTaskAndTheFinishZoneCompletesIt()
     {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The game keeps static state: its tests run one at a time.
@@ -15,6 +16,22 @@ public abstract class Play : IDisposable
     {
         Directory.CreateDirectory(saveFolder);
         Application.persistentDataPath = saveFolder;
+    }
+
+    // Walks the tractor onto the unbought field and accepts its offer.
+    protected static void BuyField(GameScene scene)
+    {
+        scene.cars[0].transform.position = scene.buyFieldPart.transform.position;
+        Host.Touch(scene.Body(scene.cars[0]), scene.buyFieldPart);
+        Host.Click(scene.dialog.transform.Find("Window/Accept").GetComponent<Button>());
+    }
+
+    // A trigger zone as a scene would hold it.
+    protected static T NewZone<T>() where T : Component
+    {
+        GameObject zone = new GameObject(typeof(T).Name);
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        return zone.AddComponent<T>();
     }
 
     public void Dispose()

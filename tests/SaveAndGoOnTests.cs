@@ -11,13 +11,6 @@ public class SaveAndGoOnTests : Play
         return string.Join(" ", field.fieldCells.Cast<FieldCell>().Select(c => c.cellInfo.state));
     }
 
-    static void BuyField(GameScene scene)
-    {
-        scene.cars[0].transform.position = scene.buyFieldPart.transform.position;
-        Host.Touch(scene.Body(scene.cars[0]), scene.buyFieldPart);
-        Host.Click(scene.dialog.transform.Find("Window/Accept").GetComponent<Button>());
-    }
-
     [Fact]
     public void QuittingSavesTheFreeGameAndTheNextStartGoesOnFromIt()
     {
