@@ -266,12 +266,6 @@ namespace UnityEngine
             }
             return new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w).Normalized();
         }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w);
-            return dot > 0.999999f ? 0f : (float)Math.Acos(Math.Min(dot, 1f)) * 2f * Mathf.Rad2Deg;
-        }
     }
 
     [Serializable]
