@@ -8,12 +8,20 @@ using UnityEngine.UI;
 
 public static class Host
 {
-    // A click reaches a button that is shown, enabled and interactable.
+    // A click reaches a button that is shown, enabled and interactable. As in Unity, the event system
+    // logs an exception of a click's listener and the game goes on.
     public static bool Click(Button button)
     {
         if (!button.isActiveAndEnabled || !button.interactable)
             return false;
-        button.onClick.Invoke();
+        try
+        {
+            button.onClick.Invoke();
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogError(e);
+        }
         return true;
     }
 

@@ -28,6 +28,17 @@ public static class Program
     {
         Field field = scene.fields[0];
         Transform tractor = scene.cars[0].transform;
+        if (scene.gameManager.playerTransform != tractor)
+        {
+            Collider car = scene.Body(scene.gameManager.playerTransform.gameObject);
+            Collider garage = scene.Trigger(scene.Station(CarEvents.Garage));
+            car.transform.position = garage.transform.position;
+            Host.Touch(car, garage);
+            Show("Drove into the garage");
+            Host.Click(scene.Button("GameGUI/GaragePanel/Car0"));
+            Host.Leave(scene.Body(tractor.gameObject), garage);
+            Show("Took the tractor");
+        }
         if (!field.fieldInfo.bought)
         {
             tractor.position = scene.buyFieldPart.transform.position;
