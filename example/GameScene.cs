@@ -232,6 +232,7 @@ public class GameScene
         rescue.callButton.onClick.AddListener(rescue.PayForRescue);
         rescue.callButton.onClick.AddListener(gameManager.RescueButton);
         rescue.callButton.onClick.AddListener(() => rescuePanel.gameObject.SetActive(false));
+        MakeButton("CloseButton", rescuePanel, "Close").onClick.AddListener(() => rescuePanel.gameObject.SetActive(false));
         MakeButton("RescueButton", game, "Rescue").onClick.AddListener(() => rescuePanel.gameObject.SetActive(true));
 
         BuildShop(gui);
@@ -244,6 +245,7 @@ public class GameScene
         gameManager.popupInfo = popupInfo;
 
         gameManager.textManager = MakeTextManager("TaskText", gui);
+        OkButton(gui.Find("TaskText/TextObject"));
         dialog = Make<DialogMessage>("Dialog", gui);
         Transform window = Hidden(Make("Window", dialog.transform).transform);
         Set(dialog, "messageGO", window.gameObject);
@@ -277,7 +279,7 @@ public class GameScene
         return manager;
     }
 
-    // A worker's report pauses the game and shows no buttons of its own: its window's OK plays again.
+    // A worker's report and a free task's text pause the game and show no buttons of their own: the window's OK plays again.
     Transform OkButton(Transform window)
     {
         Button ok = MakeButton("Ok", window, "OK");
@@ -505,19 +507,21 @@ public class GameScene
         taskController.win_screen = Make<WinScreen>("WinScreen", gui);
         taskController.win_screen.rewardText = Label("Reward", taskController.win_screen.transform);
         Hidden(taskController.win_screen.transform);
+        // a mission is won on arrival at its place, so each ends back at the farm, after its action
         Transform zones = Make("MissionZones", root).transform;
+        Vector3 farm = new Vector3(0f, 0f, 10f);
         taskController.tasks = new[]
         {
-            Mission("Plow the field.", ItemType.Plowed, 6, CarType.Traktor, Make("PlowZone", zones, new Vector3(0f, 0f, 30f)).transform),
-            Mission("Buy seeds in the shop.", ItemType.SeedsBought, 1, CarType.Traktor, Make("ShopZone", zones, new Vector3(-30f, 0f, 30f)).transform),
-            Mission("Refuel your tractor.", ItemType.Refuel, 1, CarType.Traktor, Make("GasZone", zones, new Vector3(-30f, 0f, 0f)).transform),
+            Mission("Plow the field.", ItemType.Plowed, 6, CarType.Traktor, Make("PlowZone", zones, farm).transform),
+            Mission("Buy seeds in the shop.", ItemType.SeedsBought, 1, CarType.Traktor, Make("ShopZone", zones, farm).transform),
+            Mission("Refuel your tractor.", ItemType.Refuel, 1, CarType.Traktor, Make("GasZone", zones, farm).transform),
             Mission("Buy a new field.", ItemType.FieldBought, 1, CarType.Traktor, null),
-            Mission("Harvest the field and pour the grain into the trailer.", ItemType.LoadedInContainer, 6, CarType.Harvester, Make("HarvestZone", zones, new Vector3(30f, 0f, 30f)).transform),
-            Mission("Repair your tractor in a minute!", ItemType.Repaired, 1, CarType.Traktor, Make("RepairZone", zones, new Vector3(-30f, 0f, 10f)).transform)
+            Mission("Harvest the field and pour the grain into the trailer.", ItemType.LoadedInContainer, 6, CarType.Harvester, Make("HarvestZone", zones, farm).transform),
+            Mission("Repair your tractor in a minute!", ItemType.Repaired, 1, CarType.Traktor, Make("RepairZone", zones, farm).transform)
         };
 
         // the field mission has no place of its own: its finish zone is the farm, shown for it
-        Transform farmFinish = Hidden(Make<FinishMission>("FarmFinish", zones, new Vector3(0f, 0f, 10f)).transform);
+        Transform farmFinish = Hidden(Make<FinishMission>("FarmFinish", zones, farm).transform);
         Collider<BoxCollider>(farmFinish.gameObject, true);
         taskController.tasks[3].setObjectsActiveForTask = new ObjectSet { objects = new[] { farmFinish.gameObject } };
 
@@ -547,7 +551,7 @@ public class GameScene
         TaskGiver otherGiver = Make<TaskGiver>("TaskGiver2", root, new Vector3(60f, 0f, 10f));
         Collider<BoxCollider>(otherGiver.gameObject, true);
         otherGiver.activeMarker = Make("activeMarker", otherGiver.transform);
-        otherGiver.task = Mission("Plow the field by the forest.", ItemType.Plowed, 6, CarType.Traktor, null);
+        otherGiver.task = Mission("Plow the field by the forest.", ItemType.Plowed, 6, CarType.Traktor, Make("ForestField", root, new Vector3(-20f, 0f, 110f)).transform);
 
         gameManager.taskController = taskController;
         gameManager.freeRideTaskController = freeRideTaskController;

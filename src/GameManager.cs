@@ -220,7 +220,7 @@ public class GameManager : MonoBehaviour
         if (!active)
             return;
 
-        button.GetComponentInChildren<Text>().text = text;
+        button.GetComponentInChildren<Text>(true).text = text;
         button.onClick.AddListener(onClick);
         if (hideOnClick)
             button.onClick.AddListener(() => button.gameObject.SetActive(false));

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class SliderKostil : MonoBehaviour
 {
-    void Start()
+    void OnEnable()
     {
         Transform fillArea = transform.FindChild("Fill Area");
         Slider slider = GetComponent<Slider>();

@@ -26,7 +26,7 @@ public class CareerMissionTests : Play
 
         Assert.Contains("Refuel your tractor.", Host.Screen());
         Assert.True(scene.arrow.gameObject.activeSelf);
-        Assert.Equal(new Vector3(-30f, 0f, 0f), scene.finishMission.transform.position);
+        Assert.Equal(new Vector3(0f, 0f, 10f), scene.finishMission.transform.position);
         Assert.True(highlighted(CarEvents.Refilling));
         Assert.False(highlighted(CarEvents.Repairing) || highlighted(CarEvents.Shop) || highlighted(CarEvents.Garage));
         Assert.Equal(20f, PlayerData.Fuel);
@@ -41,6 +41,9 @@ public class CareerMissionTests : Play
         Assert.False(scene.gameManager.commonGUI.activeSelf);
         Assert.Contains("1000", Host.Screen());
         Assert.Equal(1330, PlayerData.Gold);
+        PlayerData.Durability = 20f;
+        Host.Touch(car, scene.Trigger(scene.Station(CarEvents.Repairing)));
+        Assert.Equal("Repair", scene.gameManager.repairButton.GetComponentInChildren<UnityEngine.UI.Text>(true).text);
 #pragma warning disable SYSLIB0011
         using (FileStream save = File.OpenRead(Path.Combine(saveFolder, "playerDatav0_2.dat")))
             Assert.Equal(3, ((GameData)new BinaryFormatter().Deserialize(save)).highestLevel);

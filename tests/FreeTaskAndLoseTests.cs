@@ -32,11 +32,13 @@ public class FreeTaskAndLoseTests : Play
         Assert.Equal(new Vector3(80f, 0f, 40f), scene.finishFreeRide.transform.position);
         Assert.False(otherGiver.activeSelf);
         Assert.All(trailer.Cast<Transform>(), log => Assert.True(log.gameObject.activeSelf));
+        Assert.True(Host.Click(scene.Button("TaskText/TextObject/Ok")));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.DoesNotContain("Take the logs to the sawmill.", Host.Screen());
 
         trailer.position = new Vector3(70f, 0f, 30f);
         Host.Touch(car, scene.finishFreeRide);
         Host.Run(0.1f);
-        Assert.Equal(1f, Time.timeScale);
         Assert.Null(scene.freeRideTaskController.CurrentTask);
         Assert.False(scene.arrow.gameObject.activeSelf);
         Assert.DoesNotContain(trailer.Cast<Transform>(), log => log.gameObject.activeSelf);
@@ -104,5 +106,9 @@ public class FreeTaskAndLoseTests : Play
         Host.Click(scene.Button("GameGUI/RescueButton"));
         Assert.False(Host.Click(call));
         Assert.Equal(200, PlayerData.Gold);
+        Assert.True(Host.Click(scene.rescuePanel.Find("CloseButton").GetComponent<Button>()));
+        PlayerData.Gold = 201;
+        Host.Click(scene.Button("GameGUI/RescueButton"));
+        Assert.True(Host.Click(call));
     }
 }

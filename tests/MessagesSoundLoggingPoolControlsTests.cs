@@ -243,6 +243,10 @@ public class MessagesSoundLoggingPoolControlsTests : Play
         Assert.False(fill.activeSelf);
         slider.value = 0.02f;
         Assert.True(fill.activeSelf && canvas.activeSelf);
+        slider.gameObject.SetActive(false);
+        slider.gameObject.SetActive(true);
+        slider.value = 0.005f;
+        Assert.False(fill.activeSelf);
         gui.enabled = false;
         Assert.False(canvas.activeSelf || look.enabled);
 

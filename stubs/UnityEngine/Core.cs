@@ -173,17 +173,17 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 
-        // Components of active GameObjects only, depth first, as in Unity.
-        public T[] GetComponentsInChildren<T>()
+        // Components of active GameObjects only (of all, with includeInactive), depth first, as in Unity.
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
-            if (activeInHierarchy)
+            if (includeInactive || activeInHierarchy)
             {
                 found.AddRange(GetComponents<T>());
                 foreach (Transform child in transform)
-                    found.AddRange(child.gameObject.GetComponentsInChildren<T>());
+                    found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
             }
             return found.ToArray();
         }
@@ -255,7 +255,7 @@ namespace UnityEngine
         public bool CompareTag(string other) { return _gameObject.CompareTag(other); }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 
         // Calls the Unity message of that name on this component, private or public, if it has one.

@@ -306,7 +306,7 @@ namespace UnityEngine
             get
             {
                 if (dataPath == null)
-                    dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "Farm");
+                    dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity3d", "Farm");
                 Directory.CreateDirectory(dataPath);
                 return dataPath;
             }
