@@ -61,7 +61,7 @@ public class BuyFieldDialog : MonoBehaviour
             this.gameObject.SetActive(false);
         }
 
-        if (PlayerData.GameRegime == GameRegime.tasks)
+        if (PlayerData.GameRegime == GameRegime.tasks && field.fieldInfo.bought == false)
         {
             if (GameManager.instance.taskController.currentTask.actionRequired == ItemType.FieldBought)
             {

@@ -27,10 +27,12 @@ public class ContainerFillerInstrument : MonoBehaviour
             if (!locker)
             {
                 locker = true;
-                GameManager.instance.fieldsController.Harvested(Agriculture.Wheat, -1);
+                bool accepted = container.ContainerCapacity < container.MaxCapacity;
+                if (accepted)
+                    GameManager.instance.fieldsController.Harvested(Agriculture.Wheat, -1);
                 container.ContainerCapacity++;
                 StartCoroutine(UnlockCoroutine());
-                if (GameManager.instance.taskController)
+                if (accepted && GameManager.instance.taskController)
                 {
                     GameManager.instance.taskController.LoadedInContainer++;
                 }

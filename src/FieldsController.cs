@@ -341,7 +341,7 @@ public class FieldsController : MonoBehaviour
 
     public void Fertilized(int count = -1)
     {
-        if (FieldChangedByVehicle != null && count > 0)
+        if (FieldChangedByVehicle != null && count < 0)
         {
             FieldChangedByVehicle(type);
         }

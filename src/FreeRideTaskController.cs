@@ -177,7 +177,7 @@ public class FreeRideTaskController : MonoBehaviour
         if (CurrentTask == null)
             return;
 
-        Gizmos.color = new Color(0f, 255f, 0f, 128f);
+        Gizmos.color = new Color(0f, 1f, 0f, 0.5f);
         Gizmos.DrawSphere(transform.position, CurrentTask.radius);
     }
 

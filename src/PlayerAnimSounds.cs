@@ -8,12 +8,14 @@ public class PlayerAnimSounds : MonoBehaviour
     {
         AudioManager.instance.StopSoundClip();
         AudioManager.instance.PlaySoundClip("hydraulic", true);
+        StopAllCoroutines();
         StartCoroutine(StopHydraulicCr(1f));
     }
     public void PlayLongTowSound()
     {
         AudioManager.instance.StopSoundClip();
         AudioManager.instance.PlaySoundClip("hydraulic", true);
+        StopAllCoroutines();
         StartCoroutine(StopHydraulicCr(10f));
     }
 

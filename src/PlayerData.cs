@@ -339,8 +339,8 @@ public class PlayerData : MonoBehaviour
 			}
 
 			if (this.carPositions != null && this.carPositions.Length > 0) {
-				data.carPositions = new Vector3Serializer[GameManager.instance.cars.Length];
-				data.carRotations = new QuaternionSerializer[GameManager.instance.cars.Length];
+				data.carPositions = new Vector3Serializer[playerCars.Length];
+				data.carRotations = new QuaternionSerializer[playerCars.Length];
 				for (int i = 0; i < playerCars.Length; i++) {
 					if (SceneManager.GetActiveScene ().name == "game" && GameRegime == GameRegime.Free) {
 						data.carPositions [i] = new Vector3Serializer (GameManager.instance.cars [i].view.transform.position);
@@ -348,7 +348,7 @@ public class PlayerData : MonoBehaviour
 
 						this.carPositions [i] = new Vector3Serializer (GameManager.instance.cars [i].view.transform.position);
 						this.carRotations [i] = new QuaternionSerializer (GameManager.instance.cars [i].view.transform.rotation);
-					} else if (SceneManager.GetActiveScene ().name == "menu" || GameRegime == GameRegime.Tutorial) {
+					} else {
 						data.carPositions [i] = this.carPositions [i];
 						data.carRotations [i] = this.carRotations [i];
 					}
@@ -379,6 +379,8 @@ public class PlayerData : MonoBehaviour
 				menuSteeringChoose = data.menuSteeringChoose;
 
 				playerCars = data.cars;
+				carPositions = data.carPositions;
+				carRotations = data.carRotations;
 				currentCar = data.currentCar;
 				playerTrailers = data.trailers;
 				fieldInfos = data.fields;

@@ -7,7 +7,7 @@ public class RescueLogic : MonoBehaviour {
 
 	private void OnEnable()
 	{
-		callButton.interactable = PlayerData.Gold > 200;
+		callButton.interactable = PlayerData.Gold >= 200;
 	}
 
 	public void PayForRescue()

@@ -146,7 +146,7 @@ public class Shop : MonoBehaviour
         playerTrailer.Capacity = playerTrailer.MaxCapacity;
         if(GameManager.instance.taskController)
             GameManager.instance.taskController.FertilizerBought++;
-        fertilizerButton.interactable = false;
+        seedsButton.interactable = false;
     }
 
     void BuySeeds()
@@ -190,7 +190,7 @@ public class Shop : MonoBehaviour
         }
         if(GameManager.instance.taskController)
             GameManager.instance.taskController.SeedsBought++;
-        seedsButton.interactable = false;
+        fertilizerButton.interactable = false;
     }
 
     void BuyWater()
@@ -204,7 +204,7 @@ public class Shop : MonoBehaviour
 
         foreach (var playerTrailer in PlayerData.instance.playerTrailers)
         {
-            if (playerTrailer.type == TraktorInstrumentType.Seeder || playerTrailer.type == TraktorInstrumentType.ZGB_Seeder)
+            if (playerTrailer.type == TraktorInstrumentType.Sprinkler || playerTrailer.type == TraktorInstrumentType.Rapid_Sprinkler)
             {
                 playerTrailer.Capacity = playerTrailer.MaxCapacity;
             }

@@ -81,7 +81,7 @@ public class SprinklerController : MonoBehaviour
     {
         if (!sprinklerAnimator.GetBool(SPRINKLE_ANIM_STATE))
         {
-            var particles = GameManager.instance.fieldsController.currentInstrument.GetComponentsInChildren<ParticleSystem>();
+            var particles = sprinklerInstrument.GetComponentsInChildren<ParticleSystem>();
             for (int i = 0; i < particles.Length; i++)
                 particles[i].Stop();
             return;

@@ -539,12 +539,12 @@ public class TaskController : MonoBehaviour
 
     public void UseArrow()
     {
-        StartCoroutine(SetUpArrow());
+        StartCoroutine("SetUpArrow");
     }
 
     public void StopUseArrow()
     {
-        StopCoroutine(SetUpArrow());
+        StopCoroutine("SetUpArrow");
     }
 
     IEnumerator SetUpArrow()
@@ -622,7 +622,7 @@ public class TaskController : MonoBehaviour
 
     void OnDrawGizmos()
     {
-        Gizmos.color = new Color(255, 0, 0, 128);
+        Gizmos.color = new Color(1f, 0f, 0f, 0.5f);
         Gizmos.DrawSphere(transform.position, currentTask.radius);
     }
 

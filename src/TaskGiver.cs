@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 public class TaskGiver : MonoBehaviour
@@ -81,6 +82,11 @@ public class TaskGiver : MonoBehaviour
         yield return new WaitForSeconds (300);
         BlockMission = false;
         GetRandomMissionIfNeeded();
+        if (chooseRandomly)
+        {
+            initialObjectPositions = task.setObjectsActiveForTask.objects.Select(o => o.transform.position).ToArray();
+            initialObjectQuaternions = task.setObjectsActiveForTask.objects.Select(o => o.transform.rotation).ToArray();
+        }
         activeMarker.SetActive(true);
     }
 }

@@ -44,7 +44,7 @@ public class TrailerZoneChecker : MonoBehaviour
     public void OnLight()
     {
         _highlightObj.SetActive(true);
-        _sr.enabled = true;
+        if (_sr) _sr.enabled = true;
     }
 
     private void FieldsController_TrailerUnpluged()
@@ -56,18 +56,18 @@ public class TrailerZoneChecker : MonoBehaviour
                 PlayerData.missionLevel == 9)
             {
                 _highlightObj.SetActive(true);
-                _sr.enabled = true;
+                if (_sr) _sr.enabled = true;
             }
         }
         else
         {
             _highlightObj.SetActive(false);
-            _sr.enabled = false;
+            if (_sr) _sr.enabled = false;
         }
         if (_fieldsRef.Length > 0 && _fieldsRef[0].fieldRequiresInstrument == _instrument.type && PlayerData.missionLevel < 8 || PlayerData.GameRegime == GameRegime.Free)
         {
             _highlightObj.SetActive(true);
-            _sr.enabled = true;
+            if (_sr) _sr.enabled = true;
         }
         // Месяц без техники
         if (_instrument.type == TraktorInstrumentType.Harvester)
@@ -75,7 +75,7 @@ public class TrailerZoneChecker : MonoBehaviour
             if (PlayerData.missionLevel == 2 || PlayerData.missionLevel == 4 || PlayerData.missionLevel == 6)
             {
                 _highlightObj.SetActive(false);
-                _sr.enabled = false;
+                if (_sr) _sr.enabled = false;
             }
         }
 
@@ -85,7 +85,7 @@ public class TrailerZoneChecker : MonoBehaviour
     void FieldsController_TrailerPluged()
     {
         _highlightObj.SetActive(false);
-        _sr.enabled = false;
+        if (_sr) _sr.enabled = false;
     }
 
     private void OnTriggerStay(Collider other)

@@ -108,7 +108,7 @@ public class WorkerDialog : MonoBehaviour
         {
             yield return new WaitForSeconds(1);
             textMesh.transform.LookAt(playerCameraTr);
-            textMesh.text = (i * 10) + "%";
+            textMesh.text = ((i + 1) * 10) + "%";
             textMapMesh.text = textMesh.text;
         }
         yield return new WaitForSeconds(1);

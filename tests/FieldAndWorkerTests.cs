@@ -65,9 +65,9 @@ public class FieldAndWorkerTests : Play
         Assert.Equal(1, scene.taskController.WorkerHired);
 
         Host.Run(5.5f);
-        Assert.Equal("40%", progress.text);
+        Assert.Equal("50%", progress.text);
         Host.Run(5f);
-        Assert.Equal("90%", progress.text);
+        Assert.Equal("100%", progress.text);
         AssertField(scene.fields[0], FieldState.Raw, TraktorInstrumentType.Plow);
         Assert.Equal(100, PlayerData.Gold);
 
@@ -116,6 +116,11 @@ public class FieldAndWorkerTests : Play
         WalkOnto(scene, scene.buyFieldPart);
         Assert.DoesNotContain("Buy this field for 300?", Host.Screen());
         Assert.Equal(100, PlayerData.Gold);
+
+        // the field mission leaves the owned field its worker
+        GameScene mission = GameScene.Start(GameRegime.Career, 3);
+        Assert.Equal(ItemType.FieldBought, mission.taskController.currentTask.actionRequired);
+        Assert.True(mission.worker.gameObject.activeInHierarchy);
     }
 
     [Fact]

@@ -38,6 +38,8 @@ public class FreeTaskAndLoseTests : Play
 
         trailer.position = new Vector3(70f, 0f, 30f);
         Host.Touch(car, scene.finishFreeRide);
+        Engine.Frame();
+        Assert.False(scene.arrow.gameObject.activeSelf);
         Host.Run(0.1f);
         Assert.Null(scene.freeRideTaskController.CurrentTask);
         Assert.False(scene.arrow.gameObject.activeSelf);
@@ -45,12 +47,23 @@ public class FreeTaskAndLoseTests : Play
         Assert.Equal(trailerAt, trailer.position);
         Assert.True(otherGiver.activeSelf);
 
+        // the giver draws its next task at random, one with more objects
+        GameObject bale = new GameObject("Bale");
+        scene.taskGiver.chooseRandomly = true;
+        scene.taskGiver.randomMissionContainer = new[] { new Task { description = "Take the bale too.", position = scene.taskGiver.task.position, radius = 5f, setObjectsActiveForTask = new ObjectSet { objects = new[] { bale, trailer.gameObject } } } };
         Host.Run(299f);
         Host.Touch(car, scene.Trigger(scene.taskGiver));
         Assert.Null(scene.freeRideTaskController.CurrentTask);
         Host.Run(2f);
         Host.Touch(car, scene.Trigger(scene.taskGiver));
-        Assert.Same(scene.taskGiver.task, scene.freeRideTaskController.CurrentTask);
+        Assert.Same(scene.taskGiver.randomMissionContainer[0], scene.freeRideTaskController.CurrentTask);
+        Host.Click(scene.Button("TaskText/TextObject/Ok"));
+        bale.transform.position = trailer.position = new Vector3(70f, 0f, 30f);
+        Host.Touch(car, scene.finishFreeRide);
+        Host.Run(0.1f);
+        Assert.Null(scene.freeRideTaskController.CurrentTask);
+        Assert.Equal(Vector3.zero, bale.transform.position);
+        Assert.Equal(trailerAt, trailer.position);
     }
 
     [Fact]
@@ -103,9 +116,10 @@ public class FreeTaskAndLoseTests : Play
         Assert.Equal(200, PlayerData.Gold);
         Assert.Equal(Vector3.zero, scene.cars[0].transform.position);
         Assert.False(scene.rescuePanel.gameObject.activeSelf);
+        PlayerData.Gold = 199;
         Host.Click(scene.Button("GameGUI/RescueButton"));
         Assert.False(Host.Click(call));
-        Assert.Equal(200, PlayerData.Gold);
+        Assert.Equal(199, PlayerData.Gold);
         Assert.True(Host.Click(scene.rescuePanel.Find("CloseButton").GetComponent<Button>()));
         PlayerData.Gold = 201;
         Host.Click(scene.Button("GameGUI/RescueButton"));

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,6 +44,21 @@ public class HitchAndFieldTests : Play
         Assert.Null(fields.CurrentTrailer);
         Assert.False(scene.gameManager.individualSeederGUI.gameObject.activeSelf);
         Assert.False(fields.plugUnplugInstrument.gameObject.activeSelf);
+
+        // an implement whose trailer sprite is left unassigned is still highlighted
+        TraktorInstrument spare = Object.Instantiate(scene.plow);
+        spare.GetComponentInChildren<TrailerZoneChecker>().trailerSprite = null;
+        Engine.Frame();
+        Assert.True(spare.transform.Find("TrailerZone/HighlightTrailer").gameObject.activeSelf);
+
+        // the sprinkler unhitched while it is being lowered
+        StringWriter console = new StringWriter();
+        System.Console.SetOut(console);
+        Assert.True(scene.Hitch(scene.sprinkler));
+        Assert.True(Host.Click(scene.Button("GameGUI/SprinklerGUI/SprinkleButton")));
+        Assert.True(Host.Click(fields.plugUnplugInstrument));
+        Host.Run(10f);
+        Assert.DoesNotContain("Exception", console.ToString());
     }
 
     [Fact]

@@ -79,7 +79,7 @@ public class SaveAndGoOnTests : Play
     [Fact]
     public void AWonMissionSavesItsLevelButNeitherItsGoldNorTheTutorialsGold()
     {
-        GameScene.Start();
+        GameScene.Start().cars[0].transform.position = new Vector3(3f, 0f, 7f);
         Application.Quit();
 
         GameScene mission = GameScene.Start(GameRegime.Career, 1);
@@ -88,7 +88,8 @@ public class SaveAndGoOnTests : Play
         Assert.Contains("1000", Host.Screen());
         Assert.Equal(3400, PlayerData.Gold);
 
-        GameScene.Start();
+        // neither the menu's nor the mission's save loses where the free game left the cars
+        Assert.Equal(new Vector3(3f, 0f, 7f), GameScene.Start().cars[0].transform.position);
         Assert.Equal(2, PlayerData.highestLevel);
         Assert.Equal(400, PlayerData.Gold);
 

@@ -69,6 +69,8 @@ public class SellBuyServiceGarageTests : Play
         Pour(scene, 1);
         Assert.Equal(3000, scene.cargo.ContainerCapacity);
         Assert.Contains("Trailer is full!", Host.Screen());
+        Assert.Equal(6, scene.gameManager.currentPlayerCarInfo.Capacity);
+        Assert.Equal(0, scene.taskController.LoadedInContainer);
 
         Host.Touch(scene.sellPoint, cargo);
         Host.Leave(scene.sellPoint, cargo);
@@ -101,6 +103,10 @@ public class SellBuyServiceGarageTests : Play
         Assert.Equal(0, PlayerData.Gold);
         Assert.Equal(3000, PlayerData.instance.playerTrailers[1].Capacity);
         Assert.Equal(1, scene.taskController.SeedsBought);
+        PlayerData.Gold = 1800;
+        Assert.True(Host.Click(scene.shop.fertilizerButton));
+        Assert.False(Host.Click(scene.shop.fertilizerButton));
+        Assert.Equal(0, PlayerData.Gold);
         Host.Click(scene.shop.homeButton);
         Assert.False(scene.shop.gameObject.activeSelf);
         Assert.Equal(1f, Time.timeScale);
@@ -126,6 +132,7 @@ public class SellBuyServiceGarageTests : Play
         Host.Click(scene.shop.earnButton);
         Host.Click(scene.shop.seedsButton);
         Assert.Equal(400, PlayerData.Gold);
+        Assert.False(Host.Click(scene.shop.seedsButton));
         Assert.Equal(3000, PlayerData.instance.playerTrailers[3].Capacity);
         Assert.Equal(1, scene.taskController.FertilizerBought);
         Assert.True(scene.container.GetComponent<ShopCargo>().FertilizerBought);
@@ -133,10 +140,12 @@ public class SellBuyServiceGarageTests : Play
 
         Visit(scene, CarEvents.WaterStan, tractor);
         Assert.Equal("Water 600", scene.shop.name1.text + " " + scene.shop.seedsPriceText.text);
+        PlayerData.instance.playerTrailers[1].Capacity = 0;
         Host.Click(scene.shop.earnButton);
         Host.Click(scene.shop.seedsButton);
         Assert.Equal(600, PlayerData.Gold);
         Assert.Equal(1, scene.taskController.WatherBought);
+        Assert.Equal(0, PlayerData.instance.playerTrailers[1].Capacity);
     }
 
     [Fact]
