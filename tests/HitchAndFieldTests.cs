@@ -52,12 +52,14 @@ public class HitchAndFieldTests : Play
         Assert.True(spare.transform.Find("TrailerZone/HighlightTrailer").gameObject.activeSelf);
 
         // the sprinkler unhitched while it is being lowered
+        TextWriter shown = System.Console.Out;
         StringWriter console = new StringWriter();
         System.Console.SetOut(console);
         Assert.True(scene.Hitch(scene.sprinkler));
         Assert.True(Host.Click(scene.Button("GameGUI/SprinklerGUI/SprinkleButton")));
         Assert.True(Host.Click(fields.plugUnplugInstrument));
         Host.Run(10f);
+        System.Console.SetOut(shown);
         Assert.DoesNotContain("Exception", console.ToString());
     }
 
