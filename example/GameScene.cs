@@ -320,11 +320,11 @@ public class GameScene
         shop.name1 = Label("Name", shop.transform);
         shop.image1 = Make<Image>("Image1", shop.transform);
         shop.image2 = Make<Image>("Image2", shop.transform);
-        shop.buttonTow = shop.fertilizerButton.gameObject;
+        shop.buttonTwo = shop.fertilizerButton.gameObject;
         shop.seed1 = new Sprite("seeds");
         shop.seed2 = new Sprite("seeds2");
-        shop.govno = new Sprite("fertilizer");
-        shop.wather = new Sprite("water");
+        shop.fertilizerSprite = new Sprite("fertilizer");
+        shop.waterSprite = new Sprite("water");
         Hidden(shop.transform);
         gameManager.shop = shop;
     }

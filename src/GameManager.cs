@@ -231,12 +231,12 @@ public class GameManager : MonoBehaviour
         garagePanel.SetActive(show);
     }
 
-    public void SetShop(bool show, int magaz)
+    public void SetShop(bool show, int store)
     {
         shop.gameObject.SetActive(show);
         if (show)
         {
-            shop.ShowMagazine(magaz);
+            shop.ShowStore(store);
             Pause();
         }
     }

@@ -12,46 +12,46 @@ public class Shop : MonoBehaviour
     public Text fertilizerPriceText;
     public Text seedsPriceText;
 
-    public GameObject buttonTow;
+    public GameObject buttonTwo;
     public Image image1;
     public Image image2;
     public Sprite seed1;
     public Sprite seed2;
-    public Sprite govno;
-    public Sprite wather;
+    public Sprite fertilizerSprite;
+    public Sprite waterSprite;
     public Text name1;
 
     private const float FERTILIZER_UNIT_VALUE = 0.3f,
         SEEDS_UNIT_VALUE = 0.2f;
 
-    public void ShowMagazine(int magaz)
+    public void ShowStore(int store)
     {
-        Debug.Log(magaz);
+        Debug.Log(store);
         seedsButton.onClick.RemoveAllListeners();
         fertilizerButton.onClick.RemoveAllListeners();
-        switch (magaz)
+        switch (store)
         {
             case 0:
                 seedsButton.onClick.AddListener(BuySeeds);
-                fertilizerButton.onClick.AddListener(BuySeedsTow);
+                fertilizerButton.onClick.AddListener(BuySeedsTwo);
                 image1.sprite = seed1;
                 image2.sprite = seed2;
-                buttonTow.SetActive(true);
+                buttonTwo.SetActive(true);
                 name1.text = "SEEDS";
                 seedsPriceText.text = GetPrice(Products.Seeds).ToString();
                 fertilizerPriceText.text = GetPrice(Products.Seeds2).ToString();
                 break;
             case 1:
                 seedsButton.onClick.AddListener(BuyFertilizer);
-                image1.sprite = govno;
-                buttonTow.SetActive(false);
+                image1.sprite = fertilizerSprite;
+                buttonTwo.SetActive(false);
                 name1.text = "FERTILIZERS";
                 seedsPriceText.text = GetPrice(Products.Fertilizer).ToString();
                 break;
             case 2:
                 seedsButton.onClick.AddListener(BuyWater);
-                image1.sprite = wather;
-                buttonTow.SetActive(false);
+                image1.sprite = waterSprite;
+                buttonTwo.SetActive(false);
                 name1.text = "Water";
                 seedsPriceText.text = GetPrice(Products.Water).ToString();
                 break;
@@ -111,19 +111,11 @@ public class Shop : MonoBehaviour
         switch (product)
         {
             case Products.Seeds:
-
-                var playerTrailer = PlayerData.instance.playerTrailers.FirstOrDefault(
-                    i => i.type == TraktorInstrumentType.Seeder || i.type == TraktorInstrumentType.ZGB_Seeder);
-                    return 1200;
+                return 1200;
             case Products.Seeds2:
-
-                playerTrailer = PlayerData.instance.playerTrailers.FirstOrDefault(
-                    i => i.type == TraktorInstrumentType.Seeder || i.type == TraktorInstrumentType.ZGB_Seeder);
                 return 1800;
             case Products.Fertilizer:
-                playerTrailer = PlayerData.instance.playerTrailers.FirstOrDefault(
-                    i => i.type == TraktorInstrumentType.Fertilizer);
-                    return 800;
+                return 800;
             case Products.Water:
                 return 600;
         }
@@ -170,7 +162,7 @@ public class Shop : MonoBehaviour
             GameManager.instance.taskController.SeedsBought++;
         seedsButton.interactable = false;
     }
-    void BuySeedsTow()
+    void BuySeedsTwo()
     {
 
         int seedsToBuy = GetPrice(Products.Seeds2);
@@ -195,12 +187,12 @@ public class Shop : MonoBehaviour
 
     void BuyWater()
     {
-        int seedsToBuy = GetPrice(Products.Water);
+        int waterToBuy = GetPrice(Products.Water);
 
-        if (seedsToBuy > PlayerData.Gold)
+        if (waterToBuy > PlayerData.Gold)
             return;
 
-        PlayerData.Gold -= seedsToBuy;
+        PlayerData.Gold -= waterToBuy;
 
         foreach (var playerTrailer in PlayerData.instance.playerTrailers)
         {
