@@ -25,7 +25,7 @@ public class BuyFieldDialog : MonoBehaviour
     private PlayerTrigger player;
     private GameObject highlight;
     public GameObject[] highlights;
-    private bool blockWorker;
+    private bool blockDialog;
     private void Start()
     {
         player = this.gameObject.GetComponent<PlayerTrigger>();
@@ -39,7 +39,7 @@ public class BuyFieldDialog : MonoBehaviour
 
         player.PlayerEntered += ShowDialog;
         StartCoroutine(CheckIfFieldBought());
-        blockWorker = false;
+        blockDialog = false;
     }
 
     private void SetActiveHighlights(bool active)
@@ -82,7 +82,7 @@ public class BuyFieldDialog : MonoBehaviour
 
     private void ShowDialog()
     {
-        if (blockWorker)
+        if (blockDialog)
         {
             return;
         }
@@ -118,13 +118,13 @@ public class BuyFieldDialog : MonoBehaviour
         },
         true, isEnoughMoney);
 
-        blockWorker = true;
-        StartCoroutine(UnblockWorker(3));
+        blockDialog = true;
+        StartCoroutine(UnblockDialog(3));
     }
 
-    private IEnumerator UnblockWorker(float time)
+    private IEnumerator UnblockDialog(float time)
     {
         yield return new WaitForSeconds(time);
-        blockWorker = false;
+        blockDialog = false;
     }
 }

@@ -141,8 +141,8 @@ public class FieldsController : MonoBehaviour
 
     private void Start()
     {
-        var trac = GameManager.instance.playerTransform.GetComponentInChildren<TraktorInstrument>();
-        if (trac && trac.type == TraktorInstrumentType.Harvester)
+        var instrument = GameManager.instance.playerTransform.GetComponentInChildren<TraktorInstrument>();
+        if (instrument && instrument.type == TraktorInstrumentType.Harvester)
         {
             ChangeInstrument(TraktorInstrumentType.Harvester);
             Harvested(Agriculture.Wheat, 0);
@@ -188,18 +188,18 @@ public class FieldsController : MonoBehaviour
     private TraktorInstrument FindClosestInstrument()
     {
         float minDist = float.MaxValue;
-        int mindDistIndex = 0;
+        int minDistIndex = 0;
         Vector3 playerPosition = GameManager.instance.playerTransform.position;
         for (int i = 0; i < instrumentTransforms.Length; i++)
         {
             if (Vector3.Distance(playerPosition, instrumentTransforms[i].position) < minDist)
             {
                 minDist = Vector3.Distance(playerPosition, instrumentTransforms[i].position);
-                mindDistIndex = i;
+                minDistIndex = i;
             }
         }
 
-        return _instruments[mindDistIndex];
+        return _instruments[minDistIndex];
     }
 
     public void UnplugOrPlugInstrument()
@@ -256,9 +256,9 @@ public class FieldsController : MonoBehaviour
         }
     }
 
-    private void TurnAntiSpaceCollider(TraktorInstrument instrument, bool b)
+    private void TurnAntiSpaceCollider(TraktorInstrument instrument, bool enable)
     {
-        instrument.transform.Find("AnitSpaceCollider").GetComponent<BoxCollider>().enabled = b;
+        instrument.transform.Find("AnitSpaceCollider").GetComponent<BoxCollider>().enabled = enable;
     }
 
     private System.Collections.IEnumerator MakeInstrumentNotKinematic(Rigidbody instrumentRigidbody)

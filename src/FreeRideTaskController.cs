@@ -100,11 +100,11 @@ public class FreeRideTaskController : MonoBehaviour
             taskController.UseArrow();
         }
 
-        foreach (var taskGiverr in taskGivers)
+        foreach (var giver in taskGivers)
         {
-            taskGiverr.activeMarker.SetActive(false);
-            if (taskGiverr != taskGiver)
-                taskGiverr.gameObject.SetActive(false);
+            giver.activeMarker.SetActive(false);
+            if (giver != taskGiver)
+                giver.gameObject.SetActive(false);
         }
 
         // если радиус равен 0, то выключаем стрелку

@@ -8,10 +8,10 @@ public class Log : MonoBehaviour
         {
             GameManager.instance.GameOver();
             GameManager.instance.lostLogMessage.SetActive(true);
-            var logs = GameObject.FindObjectsOfType<Rope>();
-            foreach (Rope log in logs)
+            var ropes = GameObject.FindObjectsOfType<Rope>();
+            foreach (Rope rope in ropes)
             {
-                log.lr.enabled = false;
+                rope.lr.enabled = false;
             }
           
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class LogKostil : MonoBehaviour
 {
-    CarEvacuation ce;
+    CarEvacuation carEvacuation;
 
     public GameObject[] logGameobjects;
 
@@ -14,14 +14,14 @@ public class LogKostil : MonoBehaviour
     {
         logsWithRigidbody = false;
 
-        ce = GetComponent<CarEvacuation>();
+        carEvacuation = GetComponent<CarEvacuation>();
 
         timerForRBEnabling = 0;
     }
 
     void FixedUpdate()
     {
-        if (ce && ce.State == EvacuationState.Coupled)
+        if (carEvacuation && carEvacuation.State == EvacuationState.Coupled)
         {
             timerForRBEnabling += Time.fixedDeltaTime;
 
@@ -42,7 +42,7 @@ public class LogKostil : MonoBehaviour
                 }
             }
         }
-        else if (ce && ce.State == EvacuationState.Decoupled)
+        else if (carEvacuation && carEvacuation.State == EvacuationState.Decoupled)
         {
             timerForRBEnabling = 0;
             if (logsWithRigidbody)

@@ -6,9 +6,9 @@ public class MonoPull : MonoBehaviour
 {
     public static MonoPull Instance;
 
-    private Dictionary<string, List<PullNode>> hash;
+    private Dictionary<string, List<PullNode>> pools;
 
-    private Dictionary<string, GameObject> aux;
+    private Dictionary<string, GameObject> templates;
 
     class PullNode
     {
@@ -19,23 +19,23 @@ public class MonoPull : MonoBehaviour
     public void Init()
     {
         Instance = this;
-        hash = new Dictionary<string, List<PullNode>>();
-        aux = new Dictionary<string, GameObject>();
+        pools = new Dictionary<string, List<PullNode>>();
+        templates = new Dictionary<string, GameObject>();
 
-        foreach (Transform i in transform)
+        foreach (Transform pool in transform)
         {
-            hash.Add(i.name, new List<PullNode>());
-            aux.Add(i.name, i.GetChild(0).gameObject);
-            for (int j = 1; j < i.childCount; j++)
+            pools.Add(pool.name, new List<PullNode>());
+            templates.Add(pool.name, pool.GetChild(0).gameObject);
+            for (int j = 1; j < pool.childCount; j++)
             {
-                hash[i.name].Add(new PullNode { obj = i.GetChild(j).gameObject });
+                pools[pool.name].Add(new PullNode { obj = pool.GetChild(j).gameObject });
             }
         }
     }
 
     public GameObject Pop(string key)
     {
-        PullNode node = hash[key].Find(x => x.active == false);
+        PullNode node = pools[key].Find(x => x.active == false);
         if (node == null)
         {
             node = Extend(key);
@@ -49,24 +49,24 @@ public class MonoPull : MonoBehaviour
 
     public void Return(GameObject obj, string key)
     {
-        PullNode node = hash[key].Find(x => x.obj == obj);
+        PullNode node = pools[key].Find(x => x.obj == obj);
         node.active = false;
         node.obj.SetActive(false);
     }
 
     public void Return(GameObject obj)
     {
-        string key = hash.First(x => x.Value.Find(y => y.obj == obj) != null).Key;
+        string key = pools.First(x => x.Value.Find(y => y.obj == obj) != null).Key;
         Return(obj, key);
     }
 
     private PullNode Extend(string key)
     {
-        GameObject obj = Instantiate(aux[key]);
-        obj.transform.SetParent(aux[key].transform.parent);
+        GameObject obj = Instantiate(templates[key]);
+        obj.transform.SetParent(templates[key].transform.parent);
 
         PullNode node = new PullNode { obj = obj };
-        hash[key].Add(node);
+        pools[key].Add(node);
 
         return node;
     }

@@ -23,11 +23,11 @@ public class ObjectBreaker : MonoBehaviour
 
             other.gameObject.GetComponent<Collider>().enabled = true;
 
-            int objAux = other.gameObject.transform.GetSiblingIndex();
+            int siblingIndex = other.gameObject.transform.GetSiblingIndex();
             
             for (int i = other.gameObject.transform.parent.GetChildCount() - 1; i >= 0; i--)
             {
-                if (objAux != i)
+                if (siblingIndex != i)
                 {
                     Transform t = other.gameObject.transform.parent.GetChild(i);
                     t.SetParent(other.gameObject.transform);

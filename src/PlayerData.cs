@@ -156,7 +156,7 @@ public class PlayerData : MonoBehaviour
 		{11,10000}
 	};
 
-	public static Dictionary<int, int> BreaksUpgrade = new Dictionary<int, int>()
+	public static Dictionary<int, int> BrakesUpgrade = new Dictionary<int, int>()
 	{
 		{1,1000},
 		{2,1500},

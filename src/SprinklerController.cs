@@ -32,7 +32,7 @@ public class SprinklerController : MonoBehaviour
 
 
         sprinklerButton = GameManager.instance.individualSprinklerGUI.Find("SprinkleButton").GetComponent<Button>();
-        sprinklerButton.onClick.AddListener(SpinklerButtonHandler);
+        sprinklerButton.onClick.AddListener(SprinklerButtonHandler);
 
         GameManager.instance.fieldsController.TrailerUnpluged += TrailerUnplugedHandler;
     }
@@ -40,10 +40,10 @@ public class SprinklerController : MonoBehaviour
     void TrailerUnplugedHandler()
     {
         if (sprinklerAnimator.GetBool(SPRINKLE_ANIM_STATE))
-            SpinklerButtonHandler();
+            SprinklerButtonHandler();
     }
 
-    void SpinklerButtonHandler()
+    void SprinklerButtonHandler()
     {
         // опускаем или поднимаем поливальщик
         sprinklerAnimator.SetBool(SPRINKLE_ANIM_STATE, !sprinklerAnimator.GetBool(SPRINKLE_ANIM_STATE));

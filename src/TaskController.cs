@@ -242,7 +242,7 @@ public class TaskController : MonoBehaviour
         else if (currentTask.actionRequired == ItemType.SeedsBought)
         {
             StartCoroutine(SetSeedsCount(0));
-            StartCoroutine(TakeMany2());
+            StartCoroutine(GiveGoldForShopping());
             ItemIncremented += (c =>
             {
 
@@ -286,7 +286,7 @@ public class TaskController : MonoBehaviour
         else if (currentTask.actionRequired == ItemType.FertilizerBought)
         {
             StartCoroutine(MakeFertilizerEmpty(0));
-            StartCoroutine(TakeMany2());
+            StartCoroutine(GiveGoldForShopping());
             
             ItemIncremented += (c =>
             {
@@ -302,7 +302,7 @@ public class TaskController : MonoBehaviour
 
         else if (currentTask.actionRequired == ItemType.WatherBought)
         {
-            StartCoroutine(TakeMany2());
+            StartCoroutine(GiveGoldForShopping());
 
             ItemIncremented += (c =>
             {
@@ -408,7 +408,7 @@ public class TaskController : MonoBehaviour
         }
         else if (currentTask.actionRequired == ItemType.FieldBought)
         {
-            StartCoroutine(TakeMany());
+            StartCoroutine(GiveGoldForPurchases());
 
             ItemIncremented +=  (c =>
             {
@@ -423,7 +423,7 @@ public class TaskController : MonoBehaviour
         }
         else if (currentTask.actionRequired == ItemType.WorkerHired)
         {
-            StartCoroutine(TakeMany());
+            StartCoroutine(GiveGoldForPurchases());
             ItemIncremented += (c =>
             {
 
@@ -439,13 +439,13 @@ public class TaskController : MonoBehaviour
 
         }
     #region Actions
-    IEnumerator TakeMany()
+    IEnumerator GiveGoldForPurchases()
     {
         yield return null;
         PlayerData.Gold += 200000;
     }
 
-    IEnumerator TakeMany2()
+    IEnumerator GiveGoldForShopping()
     {
         yield return null;
         PlayerData.Gold += 2000;

@@ -72,7 +72,7 @@ public class WorkerDialog : MonoBehaviour
 
         player.PlayerEntered += ShowDialog;
         blockWorker = false;
-        PlayerStartedWorking += OnPlayerFinishWork;
+        PlayerStartedWorking += OnPlayerStartedWorking;
 
         textMeshRenderer = textMesh.gameObject.GetComponent<MeshRenderer>();
         textMapMeshRenderer = textMapMesh.gameObject.GetComponent<MeshRenderer>();
@@ -80,7 +80,7 @@ public class WorkerDialog : MonoBehaviour
         textMapMeshRenderer.enabled = false;
     }
 
-    private void OnPlayerFinishWork()
+    private void OnPlayerStartedWorking()
     {
         StartCoroutine(FinishWorkCoroutine());
     }
@@ -260,37 +260,37 @@ public class WorkerDialog : MonoBehaviour
         field.FertilizedCells = 0;
         field.WateredCells = 0;
 
-        int muliplStepResult = field.fieldCells.GetLength(0) * field.fieldCells.GetLength(1);
+        int cellCount = field.fieldCells.GetLength(0) * field.fieldCells.GetLength(1);
         switch (stateWhenWorkerFinish)
         {
             case FieldState.Plowed:
                 {
-                    field.PlowedCells = muliplStepResult;
+                    field.PlowedCells = cellCount;
                     break;
                 }
             case FieldState.Seeded:
                 {
-                    field.SowedCells = muliplStepResult;
+                    field.SowedCells = cellCount;
                     break;
                 }
             case FieldState.Wet:
                 {
-                    field.WateredCells = muliplStepResult;
+                    field.WateredCells = cellCount;
                     break;
                 }
             case FieldState.Fertilized:
                 {
-                    field.FertilizedCells = muliplStepResult;
+                    field.FertilizedCells = cellCount;
                     break;
                 }
             case FieldState.ReadyToBeHarvested:
                 {
-                    field.FertilizedCells = muliplStepResult;
+                    field.FertilizedCells = cellCount;
                     break;
                 }
             case FieldState.Raw:
                 {
-                    field.HarvestedCells = muliplStepResult;
+                    field.HarvestedCells = cellCount;
                     break;
                 }
             default:
