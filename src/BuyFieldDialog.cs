@@ -87,7 +87,7 @@ public class BuyFieldDialog : MonoBehaviour
             return;
         }
         Debug.Log("Show!!");
-        bool isEnoughMoney = PlayerData.Gold >= fieldPrice ? true : false;
+        bool isEnoughMoney = PlayerData.Gold >= fieldPrice;
         if (isEnoughMoney)
         {
             dialogMessage.ShowMoneyMessage(false);

@@ -20,7 +20,6 @@ public class CarInteraction : MonoBehaviour
         if (PlayerData.GameRegime == GameRegime.tasks)
         {
             GameObject highlight = this.transform.Find("Highlight").gameObject;
-            Transform tr = highlight.transform;
             ItemType action = GameManager.instance.taskController.currentTask.actionRequired;
             switch (carStat)
             {
@@ -28,7 +27,7 @@ public class CarInteraction : MonoBehaviour
                     {
                         if (action == ItemType.Refuel)
                         {
-                            tr.gameObject.SetActive(true);
+                            highlight.SetActive(true);
                         }
                         else
                         {
@@ -40,7 +39,7 @@ public class CarInteraction : MonoBehaviour
                     {
                         if (action == ItemType.Repaired)
                         {
-                            tr.gameObject.SetActive(true);
+                            highlight.SetActive(true);
                         }
                         else
                         {
@@ -57,7 +56,7 @@ public class CarInteraction : MonoBehaviour
                     {
                         if (action == ItemType.SeedsBought || action == ItemType.FertilizerBought)
                         {
-                            tr.gameObject.SetActive(true);
+                            highlight.SetActive(true);
                         }
                         else
                         {
@@ -69,7 +68,7 @@ public class CarInteraction : MonoBehaviour
                     {
                         if (action == ItemType.DeliveredToHomeStore)
                         {
-                            tr.gameObject.SetActive(true);
+                            highlight.SetActive(true);
                         }
                         else
                         {

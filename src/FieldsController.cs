@@ -300,7 +300,7 @@ public class FieldsController : MonoBehaviour
         }
         else
         {
-            harvesterCapacity.text = (Mathf.RoundToInt(((float)GameManager.instance.currentPlayerCarInfo.Capacity / (float)GameManager.instance.currentPlayerCarInfo.MaxCapacity) * 100)).ToString() + "%";
+            harvesterCapacity.text = (Mathf.RoundToInt(((float)GameManager.instance.currentPlayerCarInfo.Capacity / GameManager.instance.currentPlayerCarInfo.MaxCapacity) * 100)).ToString() + "%";
         }
         if (currentInstrument != null && GameManager.instance.currentPlayerCarInfo.Capacity == GameManager.instance.currentPlayerCarInfo.MaxCapacity && !_messageFullHarvesterBlocker && currentInstrument.type == TraktorInstrumentType.Harvester)
         {
@@ -388,7 +388,7 @@ public class FieldsController : MonoBehaviour
         }
         else
         {
-            seededCapacity.text = (Mathf.RoundToInt((float)CurrentTrailerCapacity / (float)CurrentTrailerMaxCapacity * 100)).ToString() + "%";
+            seededCapacity.text = (Mathf.RoundToInt((float)CurrentTrailerCapacity / CurrentTrailerMaxCapacity * 100)).ToString() + "%";
         }
         if (CurrentTrailerCapacity == 0 && !_messageEmptySeederBlocker && currentInstrument && currentInstrument.type == TraktorInstrumentType.Seeder)
         {

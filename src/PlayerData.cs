@@ -195,7 +195,6 @@ public class PlayerData : MonoBehaviour
             goToUpgradeMenuFlag = false;
 
             LoadData();
-            goToUpgradeMenuFlag = false;
             
 		}
 		else if (instance != this)
@@ -330,8 +329,8 @@ public class PlayerData : MonoBehaviour
 
 			PlayerCar curCar = GetCurrentCar ();
 			if (curCar != null) {
-				GetCurrentCar ().tankVolume = Fuel;
-				GetCurrentCar ().durability = Durability;
+				curCar.tankVolume = Fuel;
+				curCar.durability = Durability;
 			}
 			if (SceneManager.GetActiveScene ().name == "game" && GameRegime == GameRegime.Free) {
 				this.carPositions = new Vector3Serializer[playerCars.Length];
@@ -388,10 +387,10 @@ public class PlayerData : MonoBehaviour
 
 				PlayerCar curCar = GetCurrentCar ();
 				if (curCar != null) {
-					Fuel = GetCurrentCar ().tankVolume;
-					Durability = GetCurrentCar ().durability;
-					MaxFuel = GetCurrentCar ().MAXTANKVOLUME;
-					MaxDurability = GetCurrentCar ().MAXDURABILITY;
+					Fuel = curCar.tankVolume;
+					Durability = curCar.durability;
+					MaxFuel = curCar.MAXTANKVOLUME;
+					MaxDurability = curCar.MAXDURABILITY;
 				}
 
 				if (SceneManager.GetActiveScene ().name == "game" && GameRegime == GameRegime.Free) {
@@ -440,7 +439,6 @@ public class PlayerData : MonoBehaviour
 			new PlayerTrailer(TraktorInstrumentType.ZGB_Seeder, 3000, false, 0, 0)
 		};
 
-		fieldInfos = null;
 		fieldInfos = new List<FieldInformation>();
 	}
 
@@ -451,7 +449,7 @@ public class PlayerData : MonoBehaviour
 
 	public PlayerCar GetCurrentCar()
 	{
-		return playerCars.FirstOrDefault (car => (car.current == true));
+		return playerCars.FirstOrDefault (car => car.current);
 	}
 
 	[ContextMenu("Make fuel tank empty")]

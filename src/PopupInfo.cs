@@ -23,7 +23,6 @@ public class PopupInfo : MonoBehaviour {
 		gameObject.SetActive(true);
 		label.text = text;
 		StopAllCoroutines();
-		label.text = text;
 		StartCoroutine("cr_ShowTimeIndependent");
 	}
 

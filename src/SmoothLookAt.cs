@@ -30,11 +30,10 @@ public class SmoothLookAt : MonoBehaviour
             else
             {
                 _myTransform.rotation = Quaternion.FromToRotation(-Vector3.forward,
-                                          ((new Vector3(target.position.x, target.position.y, target.position.z) -
-                                                                                _myTransform.position).normalized));
+                                          (target.position - _myTransform.position).normalized);
 
-                float a = Vector3.Distance(target.position, _myTransform.position);
-                if (a < minDistance)
+                float distance = Vector3.Distance(target.position, _myTransform.position);
+                if (distance < minDistance)
                 {
                     alpha = Mathf.Lerp(alpha, 0, Time.deltaTime * 2);
                 }

@@ -11,7 +11,7 @@ public class TraktorInstrument : MonoBehaviour
         ConfigurableJoint thisJoint = this.GetComponent<ConfigurableJoint>();
         if (thisJoint)
         {
-            jointConnectedAnchorSettings = this.GetComponent<ConfigurableJoint>().connectedAnchor;
+            jointConnectedAnchorSettings = thisJoint.connectedAnchor;
         }
     }
 

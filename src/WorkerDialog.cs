@@ -100,7 +100,7 @@ public class WorkerDialog : MonoBehaviour
         }
         else
         {
-            playerCameraTr = GameObject.FindGameObjectWithTag("FPC").gameObject.transform;
+            playerCameraTr = GameObject.FindGameObjectWithTag("FPC").transform;
         }
 
         textMesh.transform.LookAt(playerCameraTr);
@@ -193,7 +193,7 @@ public class WorkerDialog : MonoBehaviour
             return;
         }
         Debug.Log("Show!!");
-        bool isEnoughMoney = PlayerData.Gold >= oneStepOfWorkPrice ? true : false;
+        bool isEnoughMoney = PlayerData.Gold >= oneStepOfWorkPrice;
         if (isEnoughMoney)
         {
             dialogMessage.ShowMoneyMessage(false);
